@@ -52,7 +52,7 @@ namespace Solribex.Maquina.Controladores.AplicativoNavegacao.ModeloApresentacao
         private readonly Factory<PresenterBase<ModeloApresentacaoListaDeAlarmes, IdentidadeTipoControladorNavegacao, Void>> fabricaApresentacaoListaDeAlarmes;
         private readonly Factory<PresenterBase<ModeloApresentacaoConfiguracaoVeiculoPilotoEletrico, Void, Void>> fabricaApresentacaoVeiculoPilotoEletrico;
         private readonly Factory<PresenterBase<ModeloApresentacaoConfiguracaoVeiculoPilotoHidraulico, Void, Void>> fabricaApresentacaoVeiculoPilotoHidraulico;
-        private readonly ModeloAplicativoNavegacao modeloAplicativoVeiculo;
+        private readonly Cadastro.ModeloAplicativoNavegacao modeloAplicativoVeiculo;
 
         public AplicativoVeiculoStartup(
             Bus bus,
@@ -92,7 +92,7 @@ namespace Solribex.Maquina.Controladores.AplicativoNavegacao.ModeloApresentacao
             this.fabricaMapaTrabalho = fabricaMapaTrabalho;
             // The model is created here and owned by this instance. It shares the bus and
             // synchronization context passed to the constructor.
-            modeloAplicativoVeiculo = new ModeloAplicativoNavegacao(bus, synchronizationContext);
+            modeloAplicativoVeiculo = new Cadastro.ModeloAplicativoNavegacao(bus, synchronizationContext);
         }
 
         /// <summary>
@@ -138,10 +138,10 @@ namespace Solribex.Maquina.Controladores.AplicativoNavegacao.ModeloApresentacao
         public override async Task Configuracao(string trabalho, CancellationToken cancellationToken)
         {
             await LerConfiguracao().WithSync();
-            // First throws InvalidOperationException when no controller type has the Veiculo
+            // First throws InvalidOperationException when no controller type has the Navegacao
             // application type, so this needs LerConfiguracao to have filled the list. A failed
             // read only shows a warning, so the method then stops here.
-            var idTipoControlador = modeloAplicativoVeiculo.IdentidadesTiposControlador.First(x => x.IdentidadeTipoAplicacao == IdentidadeTipoAplicacao.Veiculo);
+            var idTipoControlador = modeloAplicativoVeiculo.IdentidadesTiposControlador.First(x => x.IdentidadeTipoAplicacao == FabricaIdentidadeTipoAplicacao.Navegacao);
 
             // The GPS submenu is built lazily. Its three items are created only when the entry is
             // chosen, and then pushed as a nested carousel titled "GPS".
@@ -255,9 +255,8 @@ namespace Solribex.Maquina.Controladores.AplicativoNavegacao.ModeloApresentacao
             if(modeloAplicativoVeiculo.IdentidadesTiposControlador is null || 
                 modeloAplicativoVeiculo.IdentidadesTiposControlador.Count <= 0)
                 await LerConfiguracao().WithSync();
-            // This lookup uses the Navegacao application type, not the Veiculo type used in
-            // Configuracao. First throws when no entry matches, including when the re-read above
-            // still left the list empty.
+            // This lookup uses the Navegacao application type, as Configuracao does. First throws
+            // when no entry matches, including when the re-read above still left the list empty.
             var idTipoControlador = modeloAplicativoVeiculo.IdentidadesTiposControlador.First(x => x.IdentidadeTipoAplicacao == FabricaIdentidadeTipoAplicacao.Navegacao);
             await navigationController.PushAsync(fabricaApresentacaoRelatorio.Create(),
                 (IdentidadeTipoControladorNavegacao)idTipoControlador.Valor

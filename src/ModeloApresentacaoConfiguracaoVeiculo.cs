@@ -26,7 +26,7 @@ namespace Solribex.Maquina.Controladores.AplicativoNavegacao.ModeloApresentacao
             MessageDialog messageDialog,
             SynchronizationContext synchronizationContext,
             NavigationController navigationController,
-            ModeloAplicativoNavegacao modeloAplicativo,
+            Cadastro.ModeloAplicativoNavegacao modeloAplicativo,
             ControladorVeiculoGuia controladorVeiculoGuia,
             Factory<PresenterBase<ModeloApresentacaoListaDeAlarmes, IdentidadeTipoControladorNavegacao, Void>> fabricaApresentacaoListaDeAlarmes,
             Factory<PresenterBase<ModeloApresentacaoInformacoesGps, Void, Void>> fabricaApresentacaoInformacoesGps)
@@ -57,7 +57,7 @@ namespace Solribex.Maquina.Controladores.AplicativoNavegacao.ModeloApresentacao
             MessageDialog messageDialog,
             SynchronizationContext synchronizationContext,
             NavigationController navigationController,
-            ModeloAplicativoNavegacao modeloAplicativo,
+            Cadastro.ModeloAplicativoNavegacao modeloAplicativo,
             ControladorVeiculoPilotoEletrico controladorVeiculoPilotoEletrico,
             Factory<PresenterBase<ModeloApresentacaoListaDeAlarmes, IdentidadeTipoControladorNavegacao, Void>> fabricaApresentacaoListaDeAlarmes,
             Factory<PresenterBase<ModeloApresentacaoInformacoesGps, Void, Void>> fabricaApresentacaoInformacoesGps)
@@ -86,7 +86,7 @@ namespace Solribex.Maquina.Controladores.AplicativoNavegacao.ModeloApresentacao
             MessageDialog messageDialog,
             SynchronizationContext synchronizationContext,
             NavigationController navigationController,
-            ModeloAplicativoNavegacao modeloAplicativo,
+            Cadastro.ModeloAplicativoNavegacao modeloAplicativo,
             ControladorVeiculoPilotoHidraulico controladorVeiculoPilotoHidraulico,
             Factory<PresenterBase<ModeloApresentacaoListaDeAlarmes, IdentidadeTipoControladorNavegacao, Void>> fabricaApresentacaoListaDeAlarmes,
             Factory<PresenterBase<ModeloApresentacaoInformacoesGps, Void, Void>> fabricaApresentacaoInformacoesGps)
@@ -126,7 +126,7 @@ namespace Solribex.Maquina.Controladores.AplicativoNavegacao.ModeloApresentacao
             SynchronizationContext synchronizationContext,
             NavigationController navigationController,
             IdentidadeConfiguracaoAplicativo identidadeConfiguracaoAplicativo,
-            ModeloAplicativoNavegacao modeloAplicativo,
+            Cadastro.ModeloAplicativoNavegacao modeloAplicativo,
             TControlador controlador,
             Factory<PresenterBase<ModeloApresentacaoListaDeAlarmes, IdentidadeTipoControladorNavegacao, Void>> fabricaApresentacaoListaDeAlarmes,
             Factory<PresenterBase<ModeloApresentacaoInformacoesGps, Void, Void>> fabricaApresentacaoInformacoesGps)

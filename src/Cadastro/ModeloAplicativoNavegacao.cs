@@ -85,9 +85,9 @@ namespace Solribex.Maquina.Controladores.AplicativoNavegacao.ModeloApresentacao.
             // throws.
             IdentidadeConfiguracaoAplicativoNavegacao = (IdentidadeConfiguracaoAplicativoNavegacao)DispositivoAplicativo.ConfiguracaoPadrao.Valor;
             IdentidadeTipoControladorNavegacao? identidadeTipo=IdentidadeConfiguracaoAplicativoNavegacao switch {
-                IdentidadeConfiguracaoAplicativoNavegacao.ControleRemoto=>IdentidadeTipoControladorNavegacao.Controle,
-                IdentidadeConfiguracaoAplicativoNavegacao.CAN => IdentidadeTipoControladorNavegacao.CAN,
-                IdentidadeConfiguracaoAplicativoNavegacao.LD90CANeControleRemoto => IdentidadeTipoControladorNavegacao.CANeControleRemoto,
+                IdentidadeConfiguracaoAplicativoNavegacao.Veiculo => IdentidadeTipoControladorNavegacao.QuickControl,
+                IdentidadeConfiguracaoAplicativoNavegacao.VeiculoPilotoEletrico => IdentidadeTipoControladorNavegacao.QuickControlPilotoEletrico,
+                IdentidadeConfiguracaoAplicativoNavegacao.VeiculoPilotoHidraulico => IdentidadeTipoControladorNavegacao.QuickControlPilotoHidraulico,
                 _ => (IdentidadeTipoControladorNavegacao?)null
             };
            

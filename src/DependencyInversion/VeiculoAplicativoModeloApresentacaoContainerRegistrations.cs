@@ -28,7 +28,7 @@ namespace Solribex.Maquina.Controladores.AplicativoNavegacao.ModeloApresentacao.
             // WithAbstractions also exposes the startup through the abstractions it implements, so
             // it can be resolved by those types and not only by its concrete class.
             yield return CreateTransient<AplicativoVeiculoStartup>().WithAbstractions();
-            yield return CreateTransient<ModeloAplicativoNavegacao>();
+            yield return CreateTransient<Cadastro.ModeloAplicativoNavegacao>();
 
             //telas
             yield return CreateTransient<ModeloApresentacaoConfiguracaoVeiculoGuia>();

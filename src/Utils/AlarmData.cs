@@ -12,21 +12,21 @@ namespace Solribex.Maquina.Controladores.AplicativoNavegacao.ModeloApresentacao.
 public readonly struct AlarmData : IEquatable<AlarmData>
 {
     public AlarmData(IdentidadeAlarme identidadeAlarme,
-        DateTime date, bool alarmeResumido, IdentidadeSessaoDeTrabalho identidadeSessaoDeTrabalho)
+        DateTime date, bool resumido, IdentidadeSessaoDeTrabalho identidadeSessaoSecundaria)
     {
         IdentificarAlarme(identidadeAlarme, out string name, out string prioridade);
         Name = name;
         Prioridade = prioridade;
         // A null session is swapped for a new instance, so the property is never null after this
         // constructor.
-        this.IdentidadeSessaoDeTrabalho = identidadeSessaoDeTrabalho ?? new IdentidadeSessaoDeTrabalho();
+        this.IdentidadeSessaoDeTrabalho = identidadeSessaoSecundaria ?? new IdentidadeSessaoDeTrabalho();
         // Always day/month/year with zero padding. Day 5, month 3 gives "05/03/" followed by the
         // four-digit year.
         Date = $"{date.Day:00}/{date.Month:00}/{date.Year:0000}";
         // Seconds are the finest unit kept. Two identical alarms in the same second therefore
         // compare equal.
         Time = $"{date.Hour:00}:{date.Minute:00}:{date.Second:00}";
-        AlarmeResumido = alarmeResumido;
+        AlarmeResumido = resumido;
     }
 
     public IdentidadeSessaoDeTrabalho IdentidadeSessaoDeTrabalho { get; } = new IdentidadeSessaoDeTrabalho();

@@ -15,7 +15,7 @@ namespace Solribex.Maquina.Controladores.AplicativoNavegacao.ModeloApresentacao.
         {
             // The first reading with the line-distance identity is used; if none is present the
             // property keeps its default of 0.
-            var sensor = colecaoValorSensor.ListaSensores.FirstOrDefault(x => x.IdentidadeSensor == Cadastro.ServicoAplicacao.DominioControlador.ModuloNavegacao.Sensores.FabricaIdentidadeSensorNavegacao.DistanciaLinha);
+            var sensor = colecaoValorSensor.ListaSensores.FirstOrDefault(x => x.IdentidadeSensor == Solribex.Maquina.Cadastro.ServicoAplicacao.DominioControlador.ModuloNavegacao.Sensores.FabricaIdentidadeSensorNavegacao.DistanciaLinha);
 
             if (sensor is not null)
             {
@@ -24,7 +24,7 @@ namespace Solribex.Maquina.Controladores.AplicativoNavegacao.ModeloApresentacao.
 
 
             // Same rule for speed: first match wins, absent reading leaves 0.
-            var sensorVelocidade = colecaoValorSensor.ListaSensores.FirstOrDefault(x => x.IdentidadeSensor == Cadastro.ServicoAplicacao.DominioControlador.ModuloNavegacao.Sensores.FabricaIdentidadeSensorNavegacao.Velocidade);
+            var sensorVelocidade = colecaoValorSensor.ListaSensores.FirstOrDefault(x => x.IdentidadeSensor == Solribex.Maquina.Cadastro.ServicoAplicacao.DominioControlador.ModuloNavegacao.Sensores.FabricaIdentidadeSensorNavegacao.Velocidade);
 
             if (sensorVelocidade is not null)
             {
@@ -54,11 +54,11 @@ namespace Solribex.Maquina.Controladores.AplicativoNavegacao.ModeloApresentacao.
 
         public float GetSensor(IdentidadeSensor identidade)
         {
-            if (identidade == Cadastro.ServicoAplicacao.DominioControlador.ModuloNavegacao.Sensores.FabricaIdentidadeSensorNavegacao.DistanciaLinha)
+            if (identidade == Solribex.Maquina.Cadastro.ServicoAplicacao.DominioControlador.ModuloNavegacao.Sensores.FabricaIdentidadeSensorNavegacao.DistanciaLinha)
             {
                 return DistanciaLinha;
             }
-            else if (identidade == Cadastro.ServicoAplicacao.DominioControlador.ModuloNavegacao.Sensores.FabricaIdentidadeSensorNavegacao.Velocidade)
+            else if (identidade == Solribex.Maquina.Cadastro.ServicoAplicacao.DominioControlador.ModuloNavegacao.Sensores.FabricaIdentidadeSensorNavegacao.Velocidade)
             {
                 return Velocidade;
             }

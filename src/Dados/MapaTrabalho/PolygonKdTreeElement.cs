@@ -21,5 +21,7 @@ namespace Solribex.Maquina.Controladores.AplicativoNavegacao.ModeloApresentacao.
         }
 
         public uint ID => id;
+
+        public Point2D Position => position;
     }
 }

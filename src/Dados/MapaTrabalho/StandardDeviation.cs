@@ -92,20 +92,18 @@ namespace Solribex.Maquina.Controladores.AplicativoNavegacao.ModeloApresentacao.
             // in some class; e.g. mean 10, deviation 2 gives an open low class up to 4 and a
             // middle class from 9 to 11.
             ranges.Add(new ColorRange(cores[0], new Paint(0, cores[0], true), MathF.Min(minValue, mean - 4 * DP), mean - 3 * DP));
-            // Each Paint here is built from cores[0], so every class paints in the first colour
-            // even though Color differs.
-            ranges.Add(new ColorRange(cores[1], new Paint(0, cores[0], true), mean - 3 * DP, mean - 2.5f * DP));
-            ranges.Add(new ColorRange(cores[2], new Paint(0, cores[0], true), mean - 2.5f * DP, mean - 2f * DP));
-            ranges.Add(new ColorRange(cores[3], new Paint(0, cores[0], true), mean - 2f * DP, mean - 1.5f * DP));
-            ranges.Add(new ColorRange(cores[4], new Paint(0, cores[0], true), mean - 1.5f * DP, mean - 1f * DP));
-            ranges.Add(new ColorRange(cores[5], new Paint(0, cores[0], true), mean - 1f * DP, mean - 0.5f * DP));
-            ranges.Add(new ColorRange(cores[6], new Paint(0, cores[0], true), mean - 0.5f * DP, mean + 0.5f * DP));
-            ranges.Add(new ColorRange(cores[7], new Paint(0, cores[0], true), mean + 0.5f * DP, mean + 1f * DP));
-            ranges.Add(new ColorRange(cores[8], new Paint(0, cores[0], true), mean + 1f * DP, mean + 1.5f * DP));
-            ranges.Add(new ColorRange(cores[9], new Paint(0, cores[0], true), mean + 1.5f * DP, mean + 2f * DP));
-            ranges.Add(new ColorRange(cores[10], new Paint(0, cores[0], true), mean + 2f * DP, mean + 2.5f * DP));
-            ranges.Add(new ColorRange(cores[11], new Paint(0, cores[0], true), mean + 2.5f * DP, mean + 3f * DP));
-            ranges.Add(new ColorRange(cores[12], new Paint(0, cores[0], true), mean + 3f * DP, Math.Max(maxValue, mean + 4 * DP)));
+            ranges.Add(new ColorRange(cores[1], new Paint(0, cores[1], true), mean - 3 * DP, mean - 2.5f * DP));
+            ranges.Add(new ColorRange(cores[2], new Paint(0, cores[2], true), mean - 2.5f * DP, mean - 2f * DP));
+            ranges.Add(new ColorRange(cores[3], new Paint(0, cores[3], true), mean - 2f * DP, mean - 1.5f * DP));
+            ranges.Add(new ColorRange(cores[4], new Paint(0, cores[4], true), mean - 1.5f * DP, mean - 1f * DP));
+            ranges.Add(new ColorRange(cores[5], new Paint(0, cores[5], true), mean - 1f * DP, mean - 0.5f * DP));
+            ranges.Add(new ColorRange(cores[6], new Paint(0, cores[6], true), mean - 0.5f * DP, mean + 0.5f * DP));
+            ranges.Add(new ColorRange(cores[7], new Paint(0, cores[7], true), mean + 0.5f * DP, mean + 1f * DP));
+            ranges.Add(new ColorRange(cores[8], new Paint(0, cores[8], true), mean + 1f * DP, mean + 1.5f * DP));
+            ranges.Add(new ColorRange(cores[9], new Paint(0, cores[9], true), mean + 1.5f * DP, mean + 2f * DP));
+            ranges.Add(new ColorRange(cores[10], new Paint(0, cores[10], true), mean + 2f * DP, mean + 2.5f * DP));
+            ranges.Add(new ColorRange(cores[11], new Paint(0, cores[11], true), mean + 2.5f * DP, mean + 3f * DP));
+            ranges.Add(new ColorRange(cores[12], new Paint(0, cores[12], true), mean + 3f * DP, Math.Max(maxValue, mean + 4 * DP)));
 
         }
         public Color GetColor(float value)
