@@ -38,7 +38,7 @@ public class ModeloApresentacaoMapaTrabalhoTests
                 [new(FabricaIdentidadeSensorNavegacao.DistanciaLinha, k / 2f), new(FabricaIdentidadeSensorNavegacao.Velocidade, 5 + k)]))]))]);
         await host.Aplicativo.RelatorioMapa();
         var modelo = Assert.IsType<ModeloApresentacaoMapaTrabalho>(host.Navegacao.Current);
-        var carregado = new TaskCompletionSource();
+        var carregado = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
         modelo.PropertyChanged += (_, e) =>
         {
             if (e.PropertyName == nameof(modelo.Carregando) && !modelo.Carregando)
@@ -128,7 +128,7 @@ public class ModeloApresentacaoMapaTrabalhoTests
         var host = new Host().Configurar(IdentidadeConfiguracaoAplicativoNavegacao.Veiculo);
         await host.Aplicativo.RelatorioMapa();
         var modelo = Assert.IsType<ModeloApresentacaoMapaTrabalho>(host.Navegacao.Current);
-        var erro = new TaskCompletionSource<(string, string)>();
+        var erro = new TaskCompletionSource<(string, string)>(TaskCreationOptions.RunContinuationsAsynchronously);
         modelo.ShowPopupErro += (_, e) => erro.TrySetResult(e);
 
         modelo.Mapa3DInterface = new Vista();
