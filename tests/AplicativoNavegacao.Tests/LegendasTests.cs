@@ -27,6 +27,9 @@ public class LegendasTests
         var legenda = new Quantil([.. Enumerable.Range(0, 100).Reverse().Select(v => (float)v)]);
 
         Assert.Equal([(0f, 5f), (5f, 25f), (25f, 50f), (50f, 75f), (75f, 95f), (95f, 99f)], Classes(legenda));
+
+        // A count that is no multiple of twenty still cuts at the same shares of it.
+        Assert.Equal([(0f, 1f), (1f, 9f), (9f, 19f), (19f, 29f), (29f, 37f), (37f, 38f)], Classes(new Quantil([.. Enumerable.Range(0, 39).Select(v => (float)v)])));
     }
 
     [Fact]

@@ -28,29 +28,30 @@ namespace Solribex.Maquina.Controladores.AplicativoNavegacao.ModeloApresentacao.
                 deltaBlue = (endColor.Blue - initColor.Blue) / (classes - 1);
             }
 
-            // pos is 5% of the count, and the cuts sit at pos, 5, 10, 15 and 19 times pos, i.e.
-            // 5%, 25%, 50%, 75% and 95%; e.g. 100 values cut at indices 5, 25, 50, 75 and 95.
+            // pos is 5% of the count, and the cuts sit at 5, 10, 15 and 19 twentieths of the count,
+            // i.e. 5%, 25%, 50%, 75% and 95%, each rounded down once; e.g. 100 values cut at indices
+            // 5, 25, 50, 75 and 95, and 39 values at 1, 9, 19, 29 and 37.
             int pos = (int)(0.05 * count);
             var cor = Color.FromArgb(initColor.Red, initColor.Green, initColor.Blue);
-            // Needs at least one value; with fewer than 20 values pos is 0, so the first five
-            // ranges all collapse onto the minimum.
+            // Needs at least one value; with fewer than 20 values pos is 0, so the first range
+            // collapses onto the minimum.
             var range = new ColorRange(cor, new Paint(0, cor, true), values[0], values[pos]);
             ranges.Add(range);
 
             cor = Color.FromArgb(initColor.Red + deltaRed, initColor.Green + deltaGreen, initColor.Blue + deltaBlue);
-            range = new ColorRange(cor, new Paint(0, cor, true), values[pos], values[pos * 5]);
+            range = new ColorRange(cor, new Paint(0, cor, true), values[pos], values[count * 5 / 20]);
             ranges.Add(range);
             cor = Color.FromArgb(initColor.Red + 2 * deltaRed, initColor.Green + 2 * deltaGreen, initColor.Blue + 2 * deltaBlue);
-            range = new ColorRange(cor, new Paint(0, cor, true), values[pos * 5], values[pos *10]);
+            range = new ColorRange(cor, new Paint(0, cor, true), values[count * 5 / 20], values[count * 10 / 20]);
             ranges.Add(range);
             cor = Color.FromArgb(initColor.Red + 3 * deltaRed, initColor.Green + 3 * deltaGreen, initColor.Blue + 3 * deltaBlue);
-            range = new ColorRange(cor, new Paint(0, cor, true), values[pos *10], values[pos*15]);
+            range = new ColorRange(cor, new Paint(0, cor, true), values[count * 10 / 20], values[count * 15 / 20]);
             ranges.Add(range);
             cor = Color.FromArgb(initColor.Red + 4 * deltaRed, initColor.Green + 4 * deltaGreen, initColor.Blue + 4 * deltaBlue);
-            range = new ColorRange(cor, new Paint(0, cor, true), values[pos * 15], values[pos* 19]);
+            range = new ColorRange(cor, new Paint(0, cor, true), values[count * 15 / 20], values[count * 19 / 20]);
             ranges.Add(range);
             cor = Color.FromArgb(initColor.Red + 5 * deltaRed, initColor.Green + 5 * deltaGreen, initColor.Blue + 5 * deltaBlue);
-            range = new ColorRange(cor, new Paint(0, cor, true), values[pos *19], values[values.Count-1]);
+            range = new ColorRange(cor, new Paint(0, cor, true), values[count * 19 / 20], values[values.Count-1]);
             ranges.Add(range);
         }
         public Color GetColor(float value)
