@@ -154,7 +154,14 @@ static async Task JogarMapa(ModeloApresentacaoMapaTrabalho modelo, MapaEmMemoria
 
     var (poligono, valor) = mapa.Camadas.First(c => c.Visivel && c.Legenda != null).Poligonos[^1];
     var centro = poligono.Centroid();
+    var popup = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
+    modelo.PropertyChanged += (_, e) =>
+    {
+        if (e.PropertyName == nameof(modelo.PopupIsVisible))
+            popup.TrySetResult();
+    };
     mapa.Tocar(new Vector2((float)centro.X, (float)centro.Y));
+    await popup.Task.WaitAsync(TimeSpan.FromSeconds(10));
     Console.WriteLine($"  tap at ({centro.X:0.#}, {centro.Y:0.#}) m on a patch of value {valor:0.###}:");
     Console.WriteLine($"    popup visible {modelo.PopupIsVisible}, speed {modelo.Velocidade:0.###}, distance to line {modelo.DistanciaLinha:0.###}");
 }

@@ -18,6 +18,7 @@ internal sealed class Host
         var services = new ServiceCollection();
         new VeiculoAplicativoModeloApresentacaoContainerRegistrations().Register(services);
         new HospedeiroContainerRegistrations().Register(services);
+        services.AddSingleton<SynchronizationContext>(new ContextoVista());
         Provider = services.BuildServiceProvider();
     }
 
@@ -39,4 +40,15 @@ internal sealed class Host
         Dados.Adicionar(new DispositivoAplicativo(Dados.Dispositivo, FabricaIdentidadeAplicativo.Navegacao, [], new ConfiguracaoPadraoAplicativo(configuracao)));
         return this;
     }
+}
+
+/// <summary>The view's context: runs what is posted to it on the pool, as the current context there.</summary>
+internal sealed class ContextoVista : SynchronizationContext
+{
+    public override void Post(SendOrPostCallback d, object? state) => base.Post(_ =>
+    {
+        SetSynchronizationContext(this);
+        try { d(state); }
+        finally { SetSynchronizationContext(null); }
+    }, state);
 }

@@ -93,23 +93,43 @@ public class ModeloApresentacaoMapaTrabalhoTests
         Assert.Equal((5f, 7.2f), (modelo.Ranges[0].StartRange, modelo.Ranges[0].EndRange));
     }
 
-    [Fact]
-    public async Task Tap_ShowsTheTappedPolygonsValues_OrHidesThePopupOutsideEveryPolygon()
+    /// <summary>Taps the map from the renderer's thread and waits until the popup shows or hides.</summary>
+    private static async Task Tocar(ModeloApresentacaoMapaTrabalho modelo, MapaRenderizado mapa, double x, double y)
     {
-        var (_, modelo, mapa) = await Carregado();
-        var quadrado = mapa.Camadas.First(c => c.Tipo == LayerType.LayerPolygon && c.Poligonos.Count == 12).Poligonos[11].Poligono.Centroid();
+        var popup = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
+        modelo.PropertyChanged += (_, e) =>
+        {
+            if (e.PropertyName == nameof(modelo.PopupIsVisible))
+                popup.TrySetResult();
+        };
+        mapa.Tocar(new Vector2((float)x, (float)y));
+        await popup.Task.WaitAsync(TimeSpan.FromSeconds(10));
+    }
 
-        mapa.Tocar(new Vector2((float)quadrado.X, (float)quadrado.Y));
+    [Fact]
+    public async Task Tap_ShowsTheTappedPolygonsValues_OrHidesThePopupOutsideEveryPolygon_OnTheViewsContext()
+    {
+        var (host, modelo, mapa) = await Carregado();
+        var quadrado = mapa.Camadas.First(c => c.Tipo == LayerType.LayerPolygon && c.Poligonos.Count == 12).Poligonos[11].Poligono.Centroid();
+        var foraDoContexto = new List<string?>();
+        modelo.PropertyChanged += (_, e) =>
+        {
+            if (SynchronizationContext.Current != host.Get<SynchronizationContext>())
+                foraDoContexto.Add(e.PropertyName);
+        };
+
+        await Tocar(modelo, mapa, quadrado.X, quadrado.Y);
 
         Assert.True(modelo.PopupIsVisible);
         Assert.Equal(16f, modelo.Velocidade);
         Assert.Equal(5.5f, modelo.DistanciaLinha);
         Assert.Equal((float)quadrado.X, (float)mapa.Camadas.Single(c => c.Tipo == LayerType.LayerMarkers).Imagens.Values.Single().Posicao.X);
 
-        mapa.Tocar(new Vector2(-500, -500));
+        await Tocar(modelo, mapa, -500, -500);
 
         Assert.False(modelo.PopupIsVisible);
         Assert.Equal(0f, modelo.Velocidade);
+        Assert.Empty(foraDoContexto);
     }
 
     [Fact]

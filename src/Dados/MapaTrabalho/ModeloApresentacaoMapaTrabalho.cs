@@ -541,6 +541,10 @@ namespace Solribex.Maquina.Controladores.AplicativoNavegacao.ModeloApresentacao.
             await Bus.Send(new AlterarImagemMutavel(pin, ImageType.Pin, p,0.6f)).NoSync();
             await Bus.Send(new RedesenharMapa(identidadeMapa!)).NoSync();
 
+            // The popup values reach bound UI, so they are set back on the captured
+            // SynchronizationContext rather than on the thread the sends continued on.
+            await ContextSwitcher.SwitchTo(SynchronizationContext);
+
             // Values are cleared and the popup is hidden before the search. A tap that falls
             // outside every polygon therefore shows no stale values.
             Velocidade = 0;
