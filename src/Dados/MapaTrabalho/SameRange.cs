@@ -20,12 +20,12 @@ namespace Solribex.Maquina.Controladores.AplicativoNavegacao.ModeloApresentacao.
             // e.g. min 10, max 30, 4 classes gives width 5 and ranges 10-15, 15-20, 20-25, 25-30.
             float rangeStep = (max - min) / numberOfClasses;
             List<Tuple<float, float>> rangestep = new List<Tuple<float, float>>();
-            // The upper bound is built by repeated float addition, so the last range can end
-            // slightly off the exact maximum.
+            // The upper bound is built by repeated float addition, which can end slightly off the
+            // exact maximum, so the last range ends at the maximum itself.
             for (int i = 0; i < numberOfClasses; i++)
             {
               
-                rangestep.Add(new Tuple<float,float>(lastValue, lastValue + rangeStep));
+                rangestep.Add(new Tuple<float,float>(lastValue, i == numberOfClasses - 1 ? max : lastValue + rangeStep));
                 lastValue += rangeStep;
             }
 
