@@ -485,7 +485,8 @@ namespace Solribex.Maquina.Controladores.AplicativoNavegacao.ModeloApresentacao.
 
             // CarregarLayer leaves every layer hidden, so only the selected layer is made visible
             // here.
-            Bus.Send(new AlterarVisibilidadeLayerImutavel(identidadeLayers[currentLayer]!, true));
+            if (identidadeLayers[currentLayer] != null)
+                Bus.Send(new AlterarVisibilidadeLayerImutavel(identidadeLayers[currentLayer]!, true));
 
             var layerPinsIdentity = await Bus.Send(new CadastrarLayerMutavel(identidadeMapa!, LayerType.LayerMarkers)).NoSync();
 
