@@ -137,9 +137,10 @@ public class ModeloApresentacaoListaDeAlarmes : ModeloApresentacaoControladorVei
         // The device identity must be set before the fetch, because the query and the
         // current-session lookup both use it.
         await ObterAlarmes().WithSync();
+        CurrentPage = 1;
         LoadPagedItems();
-        // Switching to the full list triggers its change handler, which reloads and sets page 1.
-        // The call just before has already loaded the same view.
+        // Switching to the full list triggers its change handler, which reloads it. The page is
+        // set to 1 just before, as a run that finds the full list already chosen skips that handler.
         EscolhaGeral = StringsNavegacao.ApresentacaoRelatorioGeral;
     }
 
@@ -180,8 +181,6 @@ public class ModeloApresentacaoListaDeAlarmes : ModeloApresentacaoControladorVei
                 PaginacaoAlarmes.Add(item);
             }
         }
-        // Only the full-list view updates this flag. The current-session view leaves it at
-        // whatever value it last had.
         NenhumAlarmeGerado = PaginacaoAlarmes.Count == 0;
     }
 
@@ -219,6 +218,7 @@ public class ModeloApresentacaoListaDeAlarmes : ModeloApresentacaoControladorVei
                 PaginacaoAlarmes.Add(item);
             }
         }
+        NenhumAlarmeGerado = PaginacaoAlarmes.Count == 0;
     }
 
     private void OnCurrentPageChanged()
