@@ -28,9 +28,9 @@ namespace Solribex.Maquina.Controladores.AplicativoNavegacao.ModeloApresentacao.
                 deltaBlue = (endColor.Blue - initColor.Blue) / (classes - 1);
             }
 
-            // pos is 5% of the count, and the cuts sit at 5, 10, 15 and 19 twentieths of the count,
-            // i.e. 5%, 25%, 50%, 75% and 95%, each rounded down once; e.g. 100 values cut at indices
-            // 5, 25, 50, 75 and 95, and 39 values at 1, 9, 19, 29 and 37.
+            // pos is 5% of the count, and the cuts sit at 1, 5, 10, 15 and 19 twentieths of the
+            // count, i.e. 5%, 25%, 50%, 75% and 95%, each rounded down; e.g. 100 values cut at
+            // indices 5, 25, 50, 75 and 95, and 39 values at 1, 9, 19, 29 and 37.
             int pos = (int)(0.05 * count);
             var cor = Color.FromArgb(initColor.Red, initColor.Green, initColor.Blue);
             // Needs at least one value; with fewer than 20 values pos is 0, so the first range
